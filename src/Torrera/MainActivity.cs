@@ -33,6 +33,7 @@ namespace Torrera
 
             WebView webView = FindViewById<WebView>(Resource.Id.mywebview);
             Platform.Init(this, bundle);
+            LocPermission();
             
 
             webView.Settings.SetSupportZoom(false);
@@ -66,6 +67,12 @@ namespace Torrera
 
                 }           
             }
+        }
+
+        public override void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults)
+        {
+            Xamarin.Essentials.Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
+            base.OnRequestPermissionsResult(requestCode, permissions, grantResults);
         }
 
   
@@ -150,6 +157,7 @@ namespace Torrera
 
             void DisplayError(WebView view, string description)
             {
+                Android.Widget.Toast.MakeText(view.Context, description, ToastLength.Long).Show();
             }
         }
 
