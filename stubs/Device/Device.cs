@@ -35,7 +35,7 @@ namespace Stubs
         public WebView WebView => Activity.Views.OfType<WebView>().Single();
 
         // Starts the app as Android does: creates the activity marked MainLauncher and calls its OnCreate.
-        public Activity Start(Assembly app)
+        public void Start(Assembly app)
         {
             Current = this;
             AppFolder = Path.GetDirectoryName(app.Location);
@@ -45,7 +45,6 @@ namespace Stubs
             var launcher = app.GetTypes().Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             Activity = (Activity)Activator.CreateInstance(launcher);
             Activity.OnCreate(null);
-            return Activity;
         }
 
         public void Back() => Activity.OnBackPressed();
