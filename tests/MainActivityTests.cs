@@ -109,7 +109,7 @@ namespace DaltaRel.Tests
             var refused = Start(allowsPermissions: false);
             refused.Geo("http://203.0.113.10:678");
             Assert.Null(refused.Dialog);
-            Assert.Null(refused.LocationAnswer);
+            Assert.Equal(("http://203.0.113.10:678", false, false), refused.LocationAnswer);
         }
 
         [Fact]

@@ -78,12 +78,20 @@ namespace Torrera
   
         protected async void LocPermission()
         {
-            Location location = await Geolocation.GetLastKnownLocationAsync();
-
-            if (location == null)
+            Location location = null;
+            try
             {
-                var request = new GeolocationRequest(GeolocationAccuracy.Medium, TimeSpan.FromSeconds(30));
-                location = await Geolocation.GetLocationAsync(request);
+                location = await Geolocation.GetLastKnownLocationAsync();
+
+                if (location == null)
+                {
+                    var request = new GeolocationRequest(GeolocationAccuracy.Medium, TimeSpan.FromSeconds(30));
+                    location = await Geolocation.GetLocationAsync(request);
+                }
+            }
+            catch (Exception)
+            {
+                // Permission refused or location turned off: no fix.
             }
 
 
@@ -118,7 +126,7 @@ namespace Torrera
         public override void OnBackPressed()
         {
             WebView webView = FindViewById<WebView>(Resource.Id.mywebview);
-            string urlStr = webView.Url;
+            string urlStr = webView.Url ?? "";
             if (urlStr.ToString().ToUpper().IndexOf("HOME.HTML") > 0 || urlStr.ToString().ToUpper().IndexOf("NOINTERNET.HTML") > 0 || urlStr.ToString().ToUpper().IndexOf("LOGIN.ASPX") > 0 || urlStr.ToString().ToUpper().IndexOf("HOME.ASPX") > 0 || urlStr.ToString().ToUpper().IndexOf("LOGIN.HTML") > 0 || urlStr.ToString().ToUpper().IndexOf("DASHBOARD.ASPX") > 0)
             {
                 AlertDialog alert = new AlertDialog.Builder(this).Create();
@@ -176,6 +184,7 @@ namespace Torrera
                 }
                 if (locStatus != PermissionStatus.Granted)
                 {
+                    callback.Invoke(origin, false, false);
                     return;
                 }
 
