@@ -127,7 +127,7 @@ namespace Torrera
         {
             WebView webView = FindViewById<WebView>(Resource.Id.mywebview);
             string urlStr = webView.Url ?? "";
-            if (urlStr.ToString().ToUpper().IndexOf("HOME.HTML") > 0 || urlStr.ToString().ToUpper().IndexOf("NOINTERNET.HTML") > 0 || urlStr.ToString().ToUpper().IndexOf("LOGIN.ASPX") > 0 || urlStr.ToString().ToUpper().IndexOf("HOME.ASPX") > 0 || urlStr.ToString().ToUpper().IndexOf("LOGIN.HTML") > 0 || urlStr.ToString().ToUpper().IndexOf("DASHBOARD.ASPX") > 0)
+            if (urlStr.ToUpper().IndexOf("HOME.HTML") > 0 || urlStr.ToUpper().IndexOf("NOINTERNET.HTML") > 0 || urlStr.ToUpper().IndexOf("LOGIN.ASPX") > 0 || urlStr.ToUpper().IndexOf("HOME.ASPX") > 0 || urlStr.ToUpper().IndexOf("LOGIN.HTML") > 0 || urlStr.ToUpper().IndexOf("DASHBOARD.ASPX") > 0)
             {
                 AlertDialog alert = new AlertDialog.Builder(this).Create();
                 alert.SetTitle("DaltaRel?");
