@@ -62,7 +62,7 @@ namespace Torrera
                     webView.SetWebViewClient(new MyWebViewClient());
                     webView.LoadUrl("http://203.0.113.10:678/home.html");
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
 
                 }           
@@ -107,9 +107,6 @@ namespace Torrera
        
         private void OnWebViewNavigated(object sender, Xamarin.Forms.WebNavigatedEventArgs e)
         {
-
-            WebView webView = FindViewById<WebView>(Resource.Id.mywebview);
-            
             switch (e.Result)
             {
                 case Xamarin.Forms.WebNavigationResult.Cancel:
